@@ -132,9 +132,11 @@ namespace BizTalk_Port_Changer
 		public PortDetail(ReceivePort input)
 		{
 			PortName = input.Name;
-			PortAddress = input.PrimaryReceiveLocation.Address;
-			PortConfig = UnescapeXml(input.PrimaryReceiveLocation.TransportTypeData);
-			PortType = input.PrimaryReceiveLocation.TransportType.Name;
+			// A receive port with no receive locations has no primary location: its address, config
+			// and type stay empty.
+			PortAddress = input.PrimaryReceiveLocation?.Address;
+			PortConfig = UnescapeXml(input.PrimaryReceiveLocation?.TransportTypeData ?? "");
+			PortType = input.PrimaryReceiveLocation?.TransportType.Name;
             PortDirection = "Receive";
             PortPassword = "";
             // Only receive ports set this. A send port keeps the default of 0.

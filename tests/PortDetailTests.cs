@@ -50,6 +50,11 @@ namespace BizTalk_Port_Changer
 			Assert.Equal(2, p.LocationCount);
 			Assert.Equal("app", p.Username);
 			Assert.Equal("secret", p.Password);
+
+			PortDetail empty = new PortDetail(new ReceivePort { Name = "Empty" });
+			Assert.Equal("Empty", empty.Name);
+			Assert.Equal("Receive", empty.Direction);
+			Assert.Equal(0, empty.LocationCount);
 		}
 
 		[Fact]
