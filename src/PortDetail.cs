@@ -83,29 +83,29 @@ namespace BizTalk_Port_Changer
 				{
 					// Splits the raw TransportTypeData, not the unescaped Config. An escaped value
 					// is therefore read as it is stored.
-					string[] p2 = input.PrimaryTransport.TransportTypeData.Split(';');
-					for (int j=0; j<p2.Length; j++)
+					string[] segments = input.PrimaryTransport.TransportTypeData.Split(';');
+					for (int j=0; j<segments.Length; j++)
 					{
 						// The match is a case-insensitive substring match, so any segment that
 						// contains "PASSWORD" counts. A later matching segment overwrites an
 						// earlier one. A value that contains '=' gives more than two parts and is
 						// not read.
-						if (p2[j].ToUpper().IndexOf("PASSWORD")>=0)
+						if (segments[j].ToUpper().IndexOf("PASSWORD")>=0)
 						{
-							string[] p3 = p2[j].Split('=');
-							if (p3.Length==2)
+							string[] keyValue = segments[j].Split('=');
+							if (keyValue.Length==2)
 							{
 								// Get the password for later use
-								PortPassword = p3[1];
+								PortPassword = keyValue[1];
 							}
 						}
-						if (p2[j].ToUpper().IndexOf("USER ID")>=0)
+						if (segments[j].ToUpper().IndexOf("USER ID")>=0)
 						{
-							string[] p3 = p2[j].Split('=');
-							if (p3.Length==2)
+							string[] keyValue = segments[j].Split('=');
+							if (keyValue.Length==2)
 							{
 								// Get the username for later use
-								PortUsername = p3[1];
+								PortUsername = keyValue[1];
 							}
 						}
 					}	
@@ -147,25 +147,25 @@ namespace BizTalk_Port_Changer
 				{
 					// Same parsing rules as for send ports, applied to the primary receive
 					// location only.
-					string[] p2 = input.PrimaryReceiveLocation.TransportTypeData.Split(';');
-					for (int j=0; j<p2.Length; j++)
+					string[] segments = input.PrimaryReceiveLocation.TransportTypeData.Split(';');
+					for (int j=0; j<segments.Length; j++)
 					{
-						if (p2[j].ToUpper().IndexOf("PASSWORD")>=0)
+						if (segments[j].ToUpper().IndexOf("PASSWORD")>=0)
 						{
-							string[] p3 = p2[j].Split('=');
-							if (p3.Length==2)
+							string[] keyValue = segments[j].Split('=');
+							if (keyValue.Length==2)
 							{
 								// Get the password for later use
-								PortPassword = p3[1];
+								PortPassword = keyValue[1];
 							}
 						}
-						if (p2[j].ToUpper().IndexOf("USER ID")>=0)
+						if (segments[j].ToUpper().IndexOf("USER ID")>=0)
 						{
-							string[] p3 = p2[j].Split('=');
-							if (p3.Length==2)
+							string[] keyValue = segments[j].Split('=');
+							if (keyValue.Length==2)
 							{
 								// Get the username for later use
-								PortUsername = p3[1];
+								PortUsername = keyValue[1];
 							}
 						}
 					}	
@@ -225,25 +225,25 @@ namespace BizTalk_Port_Changer
 				if (PortType=="SQL")
 				{
 					// Get us an array for split
-					string[] p2 = TransportTypeData.Split(';');
+					string[] segments = TransportTypeData.Split(';');
 					// Find the username section
-					for (int j=0; j<p2.Length; j++)
+					for (int j=0; j<segments.Length; j++)
 					{
 						// Find username
-						if (p2[j].ToUpper().IndexOf("USER ID")>=0)
+						if (segments[j].ToUpper().IndexOf("USER ID")>=0)
 						{
 							// Split THIS one so that we can replace the right hand side
-							string[] p3 = p2[j].Split('=');
+							string[] keyValue = segments[j].Split('=');
 							// Make sure there is something on the right hand side
-							if (p3.Length==2)
+							if (keyValue.Length==2)
 							{
 								// Replace it with what we were given
-								p2[j] = p3[0] + "=" + newUsername;
+								segments[j] = keyValue[0] + "=" + newUsername;
 							}
 						}
 					}
 					// Need to join it back together again
-					TransportTypeData = String.Join(";", p2);
+					TransportTypeData = String.Join(";", segments);
 				} // end of SQL Adapter
 				// Rejoining with ';' keeps empty segments, so a trailing ';' in the input
 				// survives.
@@ -267,25 +267,25 @@ namespace BizTalk_Port_Changer
 				if (PortType=="SQL")
 				{
 					// Get us an array for split
-					string[] p2 = TransportTypeData.Split(';');
+					string[] segments = TransportTypeData.Split(';');
 					// Find the password section
-					for (int j=0; j<p2.Length; j++)
+					for (int j=0; j<segments.Length; j++)
 					{
 						// Find password 
-						if (p2[j].ToUpper().IndexOf("PASSWORD")>=0)
+						if (segments[j].ToUpper().IndexOf("PASSWORD")>=0)
 						{
 							// Split THIS one so that we can replace the right hand side
-							string[] p3 = p2[j].Split('=');
+							string[] keyValue = segments[j].Split('=');
 							// Make sure there is something on the right hand side
-							if (p3.Length==2)
+							if (keyValue.Length==2)
 							{
 								// Replace it with what we were given
-								p2[j] = p3[0] + "=" + newPassword;
+								segments[j] = keyValue[0] + "=" + newPassword;
 							}
 						}
 					}
 					// Need to join it back together again
-					TransportTypeData = String.Join(";", p2);
+					TransportTypeData = String.Join(";", segments);
 				} // end of SQL Adapter
 				return TransportTypeData;
 			}
